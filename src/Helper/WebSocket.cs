@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using Fleck;
+using PRIVELIA.Helper.Net;
+using PRIVELIA.Model;
+
+
+namespace PRIVELIA.Helper
+{
+    public class WebSocket
+    {
+        private static List<IWebSocketConnection> allSockets = new List<IWebSocketConnection>();
+
+        public static List<string> DeckMacList = new List<string>();
+
+        private  bool flag = true;
+        public void WebStart()
+        {
+           
+            List<string> maclist = new List<string>();
+            FleckLog.Level = LogLevel.Debug;
+            allSockets = new List<IWebSocketConnection>();
+            var server = new WebSocketServer("ws://127.0.0.1:1806/", true);
+            server.Start(socket =>
+            {
+                socket.OnOpen = () =>
+                {
+                    allSockets.Add(socket);
+                };
+                socket.OnClose = () =>
+                {
+                    allSockets.Remove(socket);
+                };
+                socket.OnMessage = message =>
+                {
+                    try
+                    {
+
+                        XmlMethod op = new XmlMethod();
+                        List<PRIVELIA.Model.DeviceModel> DeviceData = op.getDeviceModel("1");
+                        if (DeviceData == null)
+                        {
+                            DeviceData = op.getDeviceModel("1");
+                            if (DeviceData == null)
+                            {
+                                DeviceData = op.getDeviceModel("1");
+                                if (DeviceData == null)
+                                {
+                                    DeviceData = op.getDeviceModel("1");
+                                }
+                            }
+                        }
+
+                         //写入灯的时间 必须在10秒之内
+                        var timeout = DateTime.Now.AddSeconds(-10);
+                        var devicelist = DeviceData.Where(p => DateTime.Parse(p.lastTime) >= timeout).ToList();
+
+
+                        SteamDeckData xaa = PRIVELIA.Helper.Net.Json.ToObject<SteamDeckData>(message);
+
+                        //当引用程序让服务器发送数据以初始化与服务器的连接时使用
+                        if (xaa.method== "getApplicationInfo")
+                        {
+
+                            string CurrentVersion = PRIVELIA.Helper.ConfigSettings.ReadSetting("Version");
+
+                            getApplicationInfo dms = new getApplicationInfo()
+                            {
+                                id = xaa.id,
+                                jsonrpc = "2.0"
+                            };
+
+                            getApplicationInfoResult dmr = new getApplicationInfoResult()
+                            {
+                                appID = "eccw",
+                                build = 897,
+                                interfaceRevision = 1,
+                                name = "Fenvavio Live",
+                                version = CurrentVersion
+
+                            };
+
+                            dms.result = dmr;
+
+                            string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
+                            Send(responseStr);
+                        }
+
+                        //当引用程序被要求列出服务器上可访问的设备时使用
+                        else if (xaa.method == "getDevices")
+                        {
+                            getDevicesDataList dms=new getDevicesDataList()
+                            {
+                                id = xaa.id,
+                                jsonrpc = "2.0"
+                            };
+                            List<DeviceResult> dmr = new List<DeviceResult>();
+                            foreach (var item in devicelist)
+                            {
+                                DeviceResult xx = new DeviceResult()
+                                {
+                                    deviceID = item.Mac,
+                                    name = string.IsNullOrWhiteSpace(item.ReName) ? item.id : item.ReName,
+                                    type=200
+
+                                };
+                                dmr.Add(xx);
+                            }
+                            
+                           
+                            dms.result = dmr;
+                           
+                            string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
+                            Send(responseStr);
+
+                            maclist = dmr.Select(p => p.deviceID).ToList();
+
+                            DeckMacList = dmr.Select(p => p.deviceID).ToList();
+
+                            if (!(maclist.Count > 0))
+                            {
+                                
+                           
+                                UserInfoModel model = new UserInfoModel() { DeckConnect = "1" };
+                                op.UpdateUserInfo(model);
+                                
+                            }
+
+                        }
+
+
+                        //检索当前设备配置
+                        else if (xaa.method == "getDeviceConfiguration")
+                        {
+                            string deviceid = xaa.Params.deviceID;
+
+                            DeviceModel Device = devicelist.Where(p => p.Mac == deviceid).FirstOrDefault();
+
+                            if (Device != null)
+                            {
+                                getDeviceConfigurationData dms = new getDeviceConfigurationData()
+                                {
+                                    id = xaa.id,
+                                    jsonrpc = "2.0"
+                                };
+
+                                getDeviceConfigurationResult dmr = new getDeviceConfigurationResult()
+                                {
+                                    deviceID = Device.Mac
+                                };
+                                SteamDeckDataBattery b = new SteamDeckDataBattery()
+                                {
+                                    bypassMode = 0,
+                                    connectedToPowerSupply = 1,
+                                    level = 0
+
+                                };
+
+                                SteamDeckDataLights l = new SteamDeckDataLights()
+                                {   
+                                    brightness = Device.LastLight,
+                                    hue = 0,
+                                    on =Device.isOpen=="1"?true:false,
+                                    saturation = 0,
+                                    temperature = Device.LastTemperature == null ? (int?)null : Device.LastTemperature * 100,
+                                    temperatureMax = 7000,
+                                    temperatureMin = 2900
+                                    
+
+                                };
+
+                                dms.result = dmr;
+                                dms.result.battery = b;
+                                dms.result.lights = l;
+                                string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
+                                Send(responseStr);
+                                maclist.Remove(deviceid);
+                            }
+                            if (!(maclist.Count > 0))
+                            {
+                                UserInfoModel model = new UserInfoModel() { DeckConnect = "1" };
+                                op.UpdateUserInfo(model);
+                            }
+
+
+
+                        }
+
+
+                        //更改当前设备配置
+                        else if (xaa.method == "setDeviceConfiguration")
+                        {
+                            string deviceid = xaa.Params.deviceID;
+                            
+                            DeviceModel Device = devicelist.Where(p => p.Mac == deviceid).FirstOrDefault();
+
+                            if (Device != null)
+                            {
+                               
+                                bool isGroup = false;
+                                if (Device.isGroupLink == "1")
+                                {
+                                    isGroup = true;
+                                }
+                                
+                                
+                                    if (xaa.Params.lights != null)
+                                    {
+                                       
+                                        DeviceModel DeviceInfo = new DeviceModel();
+                                        DeviceInfo.Mac = deviceid;
+                                        DeviceInfo.SynDevice = "1";
+
+                                    if (xaa.Params.lights.on != null)
+                                    {
+                                        DeviceInfo.isOpen = xaa.Params.lights.on == true ? "1" : "0";
+
+                                    }
+                                    else if(xaa.Params.lights.temperature != null)
+                                    {
+                                        DeviceInfo.LastTemperature = xaa.Params.lights.temperature / 100;
+                                        
+                                    }
+                                    else if (xaa.Params.lights.brightness != null)
+                                    {
+                                        DeviceInfo.LastLight = xaa.Params.lights.brightness;
+                                        
+                                    }
+
+
+                                    op.UpdateInfo(DeviceInfo, isGroup, false);
+                                    
+
+                                    string responseStr = "{\"id\":" + xaa.id + ",\"jsonrpc\":\"2.0\",\"result\":null}";
+                                    Send(responseStr);
+
+
+
+                                    //=============================返回信息=======================
+
+                                    SteamDeckInfo dmss = new SteamDeckInfo()
+                                    {
+
+                                        jsonrpc = "2.0",
+                                        method = "deviceConfigurationChanged"
+                                    };
+
+                                    getDeviceConfigurationResult dmrs = new getDeviceConfigurationResult()
+                                    {
+                                        deviceID = deviceid
+                                    };
+                                    SteamDeckDataBattery bs = new SteamDeckDataBattery()
+                                    {
+                                        bypassMode = 0,
+                                        connectedToPowerSupply = 1,
+                                        level = 0
+
+                                    };
+
+                                    SteamDeckDataLights ls = new SteamDeckDataLights()
+                                    {
+                                        brightness = DeviceInfo.LastLight == null ? Device.LastLight : DeviceInfo.LastLight,
+                                        hue = 0,
+                                        on = (DeviceInfo.isOpen == null ? Device.isOpen : DeviceInfo.isOpen) == "1" ? true : false,
+                                        saturation = 0,
+                                        temperature = (DeviceInfo.LastTemperature == null ? Device.LastTemperature : DeviceInfo.LastTemperature) == null ? (int?)null : (DeviceInfo.LastTemperature == null ? Device.LastTemperature : DeviceInfo.LastTemperature) * 100,
+                                        temperatureMax = 7000,
+                                        temperatureMin = 2900
+
+
+                                    };
+
+                                    dmss.Params = dmrs;
+                                    dmss.Params.battery = bs;
+                                    dmss.Params.lights = ls;
+                                    string responseStr2 = PRIVELIA.Helper.Net.Json.ToJson(dmss);
+                                    Send(responseStr2);
+
+                                }
+                               
+                                
+                            }
+
+                        }
+
+                    }
+                    catch (Exception e)
+                    {
+
+                        allSockets.ToList().ForEach(s => s.Send("数据错误:"+e.Message));
+                    }
+                };
+            });
+        }
+
+        public void Send(byte[] vlue)
+        {
+            foreach (var o in allSockets.ToList())
+            {
+                o.Send(vlue);
+            }
+        }
+
+        public void Send(string vlue)
+        {
+            vlue = vlue.Replace("Params", "params");
+            foreach (var o in allSockets.ToList())
+            {
+                o.Send(vlue);
+            }
+        }
+    }
+}
