@@ -30,13 +30,17 @@ namespace PRIVELIA.Tests
 
         public WebSocketTests()
         {
-            // Three lamps written a second ago, B and C group-linked, and one written a minute ago.
+            // Three lamps written a second ago, B and C group-linked, one written a minute ago and
+            // one that is not connected.
+            DeviceModel unconnected = Lamp("EE", "Off", "0", 1, 90, 65);
+            unconnected.isConnect = "0";
             WriteStore("Device.xml", new List<DeviceModel>
             {
                 Lamp("AA", "Desk", "0", 1, 40, 45),
                 Lamp("BB", null, "1", 1, 60, 50),
                 Lamp("CC", "Shelf", "1", 1, 70, 55),
-                Lamp("DD", "Old", "0", 60, 80, 60)
+                Lamp("DD", "Old", "0", 60, 80, 60),
+                unconnected
             });
             WriteStore("UserInfo.xml", new UserInfoModel { Language = "en", DeckConnect = "0" });
         }
@@ -72,18 +76,22 @@ namespace PRIVELIA.Tests
             return ReadStore<List<DeviceModel>>("Device.xml").Single(p => p.Mac == mac);
         }
 
-        /// <summary>Sends one message and waits for the given number of replies.</summary>
+        /// <summary>
+        /// Sends one message and takes the given number of replies; then, since a client's messages
+        /// are handled in turn, waits for the reply to one more so that the first is wholly handled.
+        /// </summary>
         private static List<string> Ask(string message, int count)
         {
             while (Replies.TryTake(out _)) { }
             Client.Send(message);
+            Client.Send("{\"id\":0,\"jsonrpc\":\"2.0\",\"method\":\"getApplicationInfo\"}");
             var replies = new List<string>();
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i <= count; i++)
             {
                 Assert.True(Replies.TryTake(out string reply, 5000), "no reply to " + message);
                 replies.Add(reply);
             }
-            return replies;
+            return replies.GetRange(0, count);
         }
 
         [Fact]
