@@ -188,6 +188,15 @@ namespace PRIVELIA.Tests
             Assert.Equal(33, StoredLamp("CC").LastLight);
             Assert.Equal(40, StoredLamp("AA").LastLight);
             Assert.Equal(80, StoredLamp("DD").LastLight);
+
+            // On state, brightness and temperature sent together are all written and announced.
+            replies = Ask(
+                "{\"id\":9,\"jsonrpc\":\"2.0\",\"method\":\"setDeviceConfiguration\",\"params\":{\"deviceID\":\"AA\",\"lights\":{\"on\":true,\"brightness\":77,\"temperature\":6000}}}", 2);
+            Assert.Equal(77, (int)JObject.Parse(replies[1])["params"]["lights"]["brightness"]);
+            desk = StoredLamp("AA");
+            Assert.Equal("1", desk.isOpen);
+            Assert.Equal(77, desk.LastLight);
+            Assert.Equal(60, desk.LastTemperature);
         }
     }
 }

@@ -28,11 +28,11 @@ namespace PRIVELIA.Helper
             {
                 socket.OnOpen = () =>
                 {
-                    allSockets.Add(socket);
+                    lock (allSockets) allSockets.Add(socket);
                 };
                 socket.OnClose = () =>
                 {
-                    allSockets.Remove(socket);
+                    lock (allSockets) allSockets.Remove(socket);
                 };
                 socket.OnMessage = message =>
                 {
@@ -86,7 +86,7 @@ namespace PRIVELIA.Helper
                             dms.result = dmr;
 
                             string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
-                            Send(responseStr);
+                            socket.Send(responseStr);
                         }
 
                         //当引用程序被要求列出服务器上可访问的设备时使用
@@ -114,7 +114,7 @@ namespace PRIVELIA.Helper
                             dms.result = dmr;
                            
                             string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
-                            Send(responseStr);
+                            socket.Send(responseStr);
 
                             maclist = dmr.Select(p => p.deviceID).ToList();
 
@@ -176,7 +176,7 @@ namespace PRIVELIA.Helper
                                 dms.result.battery = b;
                                 dms.result.lights = l;
                                 string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
-                                Send(responseStr);
+                                socket.Send(responseStr);
                                 maclist.Remove(deviceid);
                             }
                             if (!(maclist.Count > 0))
@@ -219,12 +219,12 @@ namespace PRIVELIA.Helper
                                         DeviceInfo.isOpen = xaa.Params.lights.on == true ? "1" : "0";
 
                                     }
-                                    else if(xaa.Params.lights.temperature != null)
+                                    if (xaa.Params.lights.temperature != null)
                                     {
                                         DeviceInfo.LastTemperature = xaa.Params.lights.temperature / 100;
                                         
                                     }
-                                    else if (xaa.Params.lights.brightness != null)
+                                    if (xaa.Params.lights.brightness != null)
                                     {
                                         DeviceInfo.LastLight = xaa.Params.lights.brightness;
                                         
@@ -235,7 +235,7 @@ namespace PRIVELIA.Helper
                                     
 
                                     string responseStr = "{\"id\":" + xaa.id + ",\"jsonrpc\":\"2.0\",\"result\":null}";
-                                    Send(responseStr);
+                                    socket.Send(responseStr);
 
 
 
@@ -290,7 +290,7 @@ namespace PRIVELIA.Helper
                     catch (Exception e)
                     {
 
-                        allSockets.ToList().ForEach(s => s.Send("数据错误:"+e.Message));
+                        socket.Send("数据错误:"+e.Message);
                     }
                 };
             });
@@ -298,7 +298,9 @@ namespace PRIVELIA.Helper
 
         public void Send(byte[] vlue)
         {
-            foreach (var o in allSockets.ToList())
+            List<IWebSocketConnection> sockets;
+            lock (allSockets) sockets = allSockets.ToList();
+            foreach (var o in sockets)
             {
                 o.Send(vlue);
             }
@@ -307,7 +309,9 @@ namespace PRIVELIA.Helper
         public void Send(string vlue)
         {
             vlue = vlue.Replace("Params", "params");
-            foreach (var o in allSockets.ToList())
+            List<IWebSocketConnection> sockets;
+            lock (allSockets) sockets = allSockets.ToList();
+            foreach (var o in sockets)
             {
                 o.Send(vlue);
             }
