@@ -59,21 +59,21 @@ namespace PRIVELIA.Helper
                         var devicelist = DeviceData.Where(p => DateTime.Parse(p.lastTime) >= timeout).ToList();
 
 
-                        SteamDeckData xaa = PRIVELIA.Helper.Net.Json.ToObject<SteamDeckData>(message);
+                        SteamDeckData request = PRIVELIA.Helper.Net.Json.ToObject<SteamDeckData>(message);
 
                         //当引用程序让服务器发送数据以初始化与服务器的连接时使用
-                        if (xaa.method== "getApplicationInfo")
+                        if (request.method== "getApplicationInfo")
                         {
 
                             string CurrentVersion = PRIVELIA.Helper.ConfigSettings.ReadSetting("Version");
 
-                            getApplicationInfo dms = new getApplicationInfo()
+                            getApplicationInfo response = new getApplicationInfo()
                             {
-                                id = xaa.id,
+                                id = request.id,
                                 jsonrpc = "2.0"
                             };
 
-                            getApplicationInfoResult dmr = new getApplicationInfoResult()
+                            getApplicationInfoResult result = new getApplicationInfoResult()
                             {
                                 appID = "eccw",
                                 build = 897,
@@ -83,21 +83,21 @@ namespace PRIVELIA.Helper
 
                             };
 
-                            dms.result = dmr;
+                            response.result = result;
 
-                            string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
+                            string responseStr = PRIVELIA.Helper.Net.Json.ToJson(response);
                             socket.Send(responseStr);
                         }
 
                         //当引用程序被要求列出服务器上可访问的设备时使用
-                        else if (xaa.method == "getDevices")
+                        else if (request.method == "getDevices")
                         {
-                            getDevicesDataList dms=new getDevicesDataList()
+                            getDevicesDataList response=new getDevicesDataList()
                             {
-                                id = xaa.id,
+                                id = request.id,
                                 jsonrpc = "2.0"
                             };
-                            List<DeviceResult> dmr = new List<DeviceResult>();
+                            List<DeviceResult> result = new List<DeviceResult>();
                             foreach (var item in devicelist)
                             {
                                 DeviceResult xx = new DeviceResult()
@@ -107,18 +107,18 @@ namespace PRIVELIA.Helper
                                     type=200
 
                                 };
-                                dmr.Add(xx);
+                                result.Add(xx);
                             }
                             
                            
-                            dms.result = dmr;
+                            response.result = result;
                            
-                            string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
+                            string responseStr = PRIVELIA.Helper.Net.Json.ToJson(response);
                             socket.Send(responseStr);
 
-                            maclist = dmr.Select(p => p.deviceID).ToList();
+                            maclist = result.Select(p => p.deviceID).ToList();
 
-                            DeckMacList = dmr.Select(p => p.deviceID).ToList();
+                            DeckMacList = result.Select(p => p.deviceID).ToList();
 
                             if (!(maclist.Count > 0))
                             {
@@ -133,21 +133,21 @@ namespace PRIVELIA.Helper
 
 
                         //检索当前设备配置
-                        else if (xaa.method == "getDeviceConfiguration")
+                        else if (request.method == "getDeviceConfiguration")
                         {
-                            string deviceid = xaa.Params.deviceID;
+                            string deviceid = request.Params.deviceID;
 
                             DeviceModel Device = devicelist.Where(p => p.Mac == deviceid).FirstOrDefault();
 
                             if (Device != null)
                             {
-                                getDeviceConfigurationData dms = new getDeviceConfigurationData()
+                                getDeviceConfigurationData response = new getDeviceConfigurationData()
                                 {
-                                    id = xaa.id,
+                                    id = request.id,
                                     jsonrpc = "2.0"
                                 };
 
-                                getDeviceConfigurationResult dmr = new getDeviceConfigurationResult()
+                                getDeviceConfigurationResult result = new getDeviceConfigurationResult()
                                 {
                                     deviceID = Device.Mac
                                 };
@@ -172,10 +172,10 @@ namespace PRIVELIA.Helper
 
                                 };
 
-                                dms.result = dmr;
-                                dms.result.battery = b;
-                                dms.result.lights = l;
-                                string responseStr = PRIVELIA.Helper.Net.Json.ToJson(dms);
+                                response.result = result;
+                                response.result.battery = b;
+                                response.result.lights = l;
+                                string responseStr = PRIVELIA.Helper.Net.Json.ToJson(response);
                                 socket.Send(responseStr);
                                 maclist.Remove(deviceid);
                             }
@@ -191,9 +191,9 @@ namespace PRIVELIA.Helper
 
 
                         //更改当前设备配置
-                        else if (xaa.method == "setDeviceConfiguration")
+                        else if (request.method == "setDeviceConfiguration")
                         {
-                            string deviceid = xaa.Params.deviceID;
+                            string deviceid = request.Params.deviceID;
                             
                             DeviceModel Device = devicelist.Where(p => p.Mac == deviceid).FirstOrDefault();
 
@@ -207,26 +207,26 @@ namespace PRIVELIA.Helper
                                 }
                                 
                                 
-                                    if (xaa.Params.lights != null)
+                                    if (request.Params.lights != null)
                                     {
                                        
                                         DeviceModel DeviceInfo = new DeviceModel();
                                         DeviceInfo.Mac = deviceid;
                                         DeviceInfo.SynDevice = "1";
 
-                                    if (xaa.Params.lights.on != null)
+                                    if (request.Params.lights.on != null)
                                     {
-                                        DeviceInfo.isOpen = xaa.Params.lights.on == true ? "1" : "0";
+                                        DeviceInfo.isOpen = request.Params.lights.on == true ? "1" : "0";
 
                                     }
-                                    if (xaa.Params.lights.temperature != null)
+                                    if (request.Params.lights.temperature != null)
                                     {
-                                        DeviceInfo.LastTemperature = xaa.Params.lights.temperature / 100;
+                                        DeviceInfo.LastTemperature = request.Params.lights.temperature / 100;
                                         
                                     }
-                                    if (xaa.Params.lights.brightness != null)
+                                    if (request.Params.lights.brightness != null)
                                     {
-                                        DeviceInfo.LastLight = xaa.Params.lights.brightness;
+                                        DeviceInfo.LastLight = request.Params.lights.brightness;
                                         
                                     }
 
@@ -234,21 +234,21 @@ namespace PRIVELIA.Helper
                                     op.UpdateInfo(DeviceInfo, isGroup, false);
                                     
 
-                                    string responseStr = "{\"id\":" + xaa.id + ",\"jsonrpc\":\"2.0\",\"result\":null}";
+                                    string responseStr = "{\"id\":" + request.id + ",\"jsonrpc\":\"2.0\",\"result\":null}";
                                     socket.Send(responseStr);
 
 
 
                                     //=============================返回信息=======================
 
-                                    SteamDeckInfo dmss = new SteamDeckInfo()
+                                    SteamDeckInfo notice = new SteamDeckInfo()
                                     {
 
                                         jsonrpc = "2.0",
                                         method = "deviceConfigurationChanged"
                                     };
 
-                                    getDeviceConfigurationResult dmrs = new getDeviceConfigurationResult()
+                                    getDeviceConfigurationResult changedResult = new getDeviceConfigurationResult()
                                     {
                                         deviceID = deviceid
                                     };
@@ -273,10 +273,10 @@ namespace PRIVELIA.Helper
 
                                     };
 
-                                    dmss.Params = dmrs;
-                                    dmss.Params.battery = bs;
-                                    dmss.Params.lights = ls;
-                                    string responseStr2 = PRIVELIA.Helper.Net.Json.ToJson(dmss);
+                                    notice.Params = changedResult;
+                                    notice.Params.battery = bs;
+                                    notice.Params.lights = ls;
+                                    string responseStr2 = PRIVELIA.Helper.Net.Json.ToJson(notice);
                                     Send(responseStr2);
 
                                 }
@@ -296,24 +296,24 @@ namespace PRIVELIA.Helper
             });
         }
 
-        public void Send(byte[] vlue)
+        public void Send(byte[] value)
         {
             List<IWebSocketConnection> sockets;
             lock (allSockets) sockets = allSockets.ToList();
             foreach (var o in sockets)
             {
-                o.Send(vlue);
+                o.Send(value);
             }
         }
 
-        public void Send(string vlue)
+        public void Send(string value)
         {
-            vlue = vlue.Replace("Params", "params");
+            value = value.Replace("Params", "params");
             List<IWebSocketConnection> sockets;
             lock (allSockets) sockets = allSockets.ToList();
             foreach (var o in sockets)
             {
-                o.Send(vlue);
+                o.Send(value);
             }
         }
     }
