@@ -59,7 +59,7 @@ namespace PRIVELIA.Helper
                         var devicelist = DeviceData.Where(p => DateTime.Parse(p.lastTime) >= timeout).ToList();
 
 
-                        SteamDeckData request = PRIVELIA.Helper.Net.Json.ToObject<SteamDeckData>(message);
+                        SteamDeckData request = Json.ToObject<SteamDeckData>(message);
 
                         //当引用程序让服务器发送数据以初始化与服务器的连接时使用
                         if (request.method== "getApplicationInfo")
@@ -85,7 +85,7 @@ namespace PRIVELIA.Helper
 
                             response.result = result;
 
-                            string responseStr = PRIVELIA.Helper.Net.Json.ToJson(response);
+                            string responseStr = Json.ToJson(response);
                             socket.Send(responseStr);
                         }
 
@@ -113,7 +113,7 @@ namespace PRIVELIA.Helper
                            
                             response.result = result;
                            
-                            string responseStr = PRIVELIA.Helper.Net.Json.ToJson(response);
+                            string responseStr = Json.ToJson(response);
                             socket.Send(responseStr);
 
                             maclist = result.Select(p => p.deviceID).ToList();
@@ -163,9 +163,9 @@ namespace PRIVELIA.Helper
                                 {   
                                     brightness = Device.LastLight,
                                     hue = 0,
-                                    on =Device.isOpen=="1"?true:false,
+                                    on = Device.isOpen == "1",
                                     saturation = 0,
-                                    temperature = Device.LastTemperature == null ? (int?)null : Device.LastTemperature * 100,
+                                    temperature = Device.LastTemperature * 100,
                                     temperatureMax = 7000,
                                     temperatureMin = 2900
                                     
@@ -175,7 +175,7 @@ namespace PRIVELIA.Helper
                                 response.result = result;
                                 response.result.battery = b;
                                 response.result.lights = l;
-                                string responseStr = PRIVELIA.Helper.Net.Json.ToJson(response);
+                                string responseStr = Json.ToJson(response);
                                 socket.Send(responseStr);
                                 maclist.Remove(deviceid);
                             }
@@ -262,11 +262,11 @@ namespace PRIVELIA.Helper
 
                                     SteamDeckDataLights ls = new SteamDeckDataLights()
                                     {
-                                        brightness = DeviceInfo.LastLight == null ? Device.LastLight : DeviceInfo.LastLight,
+                                        brightness = DeviceInfo.LastLight ?? Device.LastLight,
                                         hue = 0,
-                                        on = (DeviceInfo.isOpen == null ? Device.isOpen : DeviceInfo.isOpen) == "1" ? true : false,
+                                        on = (DeviceInfo.isOpen ?? Device.isOpen) == "1",
                                         saturation = 0,
-                                        temperature = (DeviceInfo.LastTemperature == null ? Device.LastTemperature : DeviceInfo.LastTemperature) == null ? (int?)null : (DeviceInfo.LastTemperature == null ? Device.LastTemperature : DeviceInfo.LastTemperature) * 100,
+                                        temperature = (DeviceInfo.LastTemperature ?? Device.LastTemperature) * 100,
                                         temperatureMax = 7000,
                                         temperatureMin = 2900
 
@@ -276,7 +276,7 @@ namespace PRIVELIA.Helper
                                     notice.Params = changedResult;
                                     notice.Params.battery = bs;
                                     notice.Params.lights = ls;
-                                    string responseStr2 = PRIVELIA.Helper.Net.Json.ToJson(notice);
+                                    string responseStr2 = Json.ToJson(notice);
                                     Send(responseStr2);
 
                                 }
